@@ -58,7 +58,7 @@ namespace ExcelDna.Loader
                                     case "registerTM1Functions":
                                         // Only the exact text "1" enables this. "true", "0" or an
                                         // empty element all disable it.
-                                        RegisterTM1Functions = IsTrue(xmlSettings.ReadElementContentAsString());
+                                        RegisterTM1Functions = IsTrue(xmlSettings.ReadString());
                                         break;
                                 }
                             }
