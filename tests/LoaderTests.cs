@@ -23,7 +23,7 @@ public class LoaderTests
     }
 
     [Fact]
-    public void Settings_ReadsBothElementsInEitherOrder()
+    public void Settings_ReadsTheElementAfterRegisterTM1Functions()
     {
         Load("<settings><registerTM1Functions>0</registerTM1Functions><formulaoptions useXL3LookupLegacyByDefault=\"1\"/></settings>");
         Assert.False(TalmeVioProperties.RegisterTM1Functions);
