@@ -51,23 +51,20 @@ using Microsoft.VisualBasic.CompilerServices;
 
             public bool Test(string strTarget)
             {
-                // Adding 1 sets RegexOptions.IgnoreCase and adding 2 sets RegexOptions.Multiline.
-                // Each is a separate bit added at most once, so the sum equals OR-ing the flags.
                 System.Text.RegularExpressions.RegexOptions Options = default(System.Text.RegularExpressions.RegexOptions);
                 if (this.IgnoreCase)
                 {
-                    Options = (System.Text.RegularExpressions.RegexOptions)((int)Options + 1);
+                    Options |= System.Text.RegularExpressions.RegexOptions.IgnoreCase;
                 }
 
                 if (this.MultiLine)
                 {
-                    Options = (System.Text.RegularExpressions.RegexOptions)((int)Options + 2);
+                    Options |= System.Text.RegularExpressions.RegexOptions.Multiline;
                 }
 
                 // An invalid pattern throws here, on the call rather than on assignment to
                 // Pattern.
-                var regexInstance = new System.Text.RegularExpressions.Regex(this.Pattern, Options);
-                object regex = regexInstance;
+                object regex = new System.Text.RegularExpressions.Regex(this.Pattern, Options);
                 object[] matchArguments = new object[] { strTarget };
                 bool[] copyBack = new bool[] { true };
                 // IsMatch is called by name. copyBack lets a changed argument be written back, but
@@ -86,16 +83,15 @@ using Microsoft.VisualBasic.CompilerServices;
                 System.Text.RegularExpressions.RegexOptions Options = default(System.Text.RegularExpressions.RegexOptions);
                 if (this.IgnoreCase)
                 {
-                    Options = (System.Text.RegularExpressions.RegexOptions)((int)Options + 1);
+                    Options |= System.Text.RegularExpressions.RegexOptions.IgnoreCase;
                 }
 
                 if (this.MultiLine)
                 {
-                    Options = (System.Text.RegularExpressions.RegexOptions)((int)Options + 2);
+                    Options |= System.Text.RegularExpressions.RegexOptions.Multiline;
                 }
 
-                var regexInstance = new System.Text.RegularExpressions.Regex(this.Pattern, Options);
-                object regex = regexInstance;
+                object regex = new System.Text.RegularExpressions.Regex(this.Pattern, Options);
                 object[] matchArguments = new object[] { strTarget };
                 bool[] copyBack = new bool[] { true };
                 object result = Microsoft.VisualBasic.CompilerServices.NewLateBinding.LateGet(regex, null, "Matches", matchArguments, null, null, copyBack);
@@ -149,16 +145,15 @@ using Microsoft.VisualBasic.CompilerServices;
                 System.Text.RegularExpressions.RegexOptions Options = default(System.Text.RegularExpressions.RegexOptions);
                 if (this.IgnoreCase)
                 {
-                    Options = (System.Text.RegularExpressions.RegexOptions)((int)Options + 1);
+                    Options |= System.Text.RegularExpressions.RegexOptions.IgnoreCase;
                 }
 
                 if (this.MultiLine)
                 {
-                    Options = (System.Text.RegularExpressions.RegexOptions)((int)Options + 2);
+                    Options |= System.Text.RegularExpressions.RegexOptions.Multiline;
                 }
 
-                var regexInstance = new System.Text.RegularExpressions.Regex(this.Pattern, Options);
-                object regex = regexInstance;
+                object regex = new System.Text.RegularExpressions.Regex(this.Pattern, Options);
                 object[] matchArguments = new object[] { strTarget, strReplace };
                 bool[] copyBack = new bool[] { true, true };
                 object result = Microsoft.VisualBasic.CompilerServices.NewLateBinding.LateGet(regex, null, "Replace", matchArguments, null, null, copyBack);
