@@ -45,14 +45,14 @@ namespace ExcelDna.Integration
             if (key != null)
             {
                 string[] valueNames = key.GetValueNames();
-                foreach (string text in valueNames)
+                foreach (string valueName in valueNames)
                 {
-                    byte[] buf = key.GetValue(text) as byte[];
+                    byte[] buf = key.GetValue(valueName) as byte[];
                     // The binary value is read as UTF-16 text and matched case-insensitively, so
                     // any entry whose text contains the add-in name anywhere is collected.
                     if (System.Text.Encoding.Unicode.GetString(buf).IndexOf(addinName, StringComparison.OrdinalIgnoreCase) != -1)
                     {
-                        list.Add(text);
+                        list.Add(valueName);
                     }
                 }
             }
