@@ -107,7 +107,7 @@ using Microsoft.VisualBasic.CompilerServices;
                 // Arithmetic overflow here throws OverflowException instead of wrapping.
                 checked
                 {
-                    for (int i = 0, loopTo = matches.Count - 1; i <= loopTo; i++)
+                    for (int i = 0; i < matches.Count; i++)
                     {
                         if (MaxNumberOfSubgroup < matches[i].Groups.Count - 1)
                         {
@@ -118,9 +118,9 @@ using Microsoft.VisualBasic.CompilerServices;
                     // There is one row per match and 4 + MaxNumberOfSubgroup columns: value,
                     // index, length, group count, then the groups. For example, a pattern with two
                     // groups gives 6 columns. With no matches the result is 0 rows by 3 columns.
-                    string[,] ExecResult = new string[matches.Count - 1 + 1, 3 + MaxNumberOfSubgroup + 1];
+                    string[,] ExecResult = new string[matches.Count, 4 + MaxNumberOfSubgroup];
 
-                    for (int i = 0, loopTo1 = matches.Count - 1; i <= loopTo1; i++)
+                    for (int i = 0; i < matches.Count; i++)
                     {
                         ExecResult[i, 0] = matches[i].Value;
                         // Index is the zero-based character offset into strTarget.
@@ -129,7 +129,7 @@ using Microsoft.VisualBasic.CompilerServices;
                         ExecResult[i, 3] = (matches[i].Groups.Count - 1).ToString();
                         // Rows with fewer groups than the widest row leave their trailing cells
                         // null.
-                        for (int j = 1, loopTo2 = matches[i].Groups.Count - 1; j <= loopTo2; j++)
+                        for (int j = 1; j < matches[i].Groups.Count; j++)
                             ExecResult[i, 3 + j] = matches[i].Groups[j].Value;
                     }
 
